@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class BaseController : MonoBehaviour {
+
+	public GameObject self;
+	public virtual void Init(){}
+	public virtual void Process(){}
+	public virtual void Release(){}
+}

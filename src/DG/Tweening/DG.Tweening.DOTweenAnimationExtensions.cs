@@ -1,0 +1,14 @@
+using System;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+	public static class DOTweenAnimationExtensions
+	{
+		public static bool IsSameOrSubclassOf(this Type t, Type tBase)
+		{
+            // IsSubclassOf is false for the type itself, so equality is checked separately.
+            return t.IsSubclassOf(tBase) || t == tBase;
+		}
+	}
+}

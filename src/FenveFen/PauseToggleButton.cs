@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace FenveFen {
+	public class PauseToggleButton : ButtonClickHandler {
+
+		protected override void OnButtonClick ()
+		{
+			PauseManager.Instance.TogglePause ();
+		}
+	}
+}
