@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using FenveFen;
-using FenveFen.AdsInterop;
+using static FenveFen.AdsInterop;
 using UnityEngine;
 
 public class PayingController : MonoBehaviour
@@ -73,7 +73,7 @@ public class PayingController : MonoBehaviour
         ConvayerLane.enabled = true;
         TrolleyController.Instance.GetComponent<Collider2D>().enabled = false;
         PlaygroundController.Instance.isCheckOutButtonAppeared = true;
-        foreach (PlaygroundObjectController p in PlaygroundController.Instance.animatedObjects)
+        foreach (GoodController p in PlaygroundController.Instance.animatedObjects)
         {
             if (p != null)
                 p.GetComponent<Collider2D>().enabled = false;

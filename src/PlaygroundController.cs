@@ -279,9 +279,10 @@ public class PlaygroundController : MonoBehaviour
 			// dadTaskList already holds an entry.
 			if(i != 1)
 			{
+				bool isNew;
 				do{
 					
-					var isNew = true;
+					isNew = true;
 
 					index = UnityEngine.Random.Range(0, tempShelve.goodsOnShelve.Count);
 
@@ -323,10 +324,11 @@ public class PlaygroundController : MonoBehaviour
 		{
 			ShelveController tempShelve = shelves[georgeTaskIndex[i]].GetComponent<ShelveController>();
 			int index;
+			bool isNew;
 
 			do{
 				
-				var isNew = true;
+				isNew = true;
 
 				index = UnityEngine.Random.Range(0, tempShelve.goodsOnShelve.Count);
 

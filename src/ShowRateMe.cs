@@ -1,14 +1,12 @@
 using UnityEngine;
 
-using RateMePlugin;
-
 /// <summary>
-/// UI hook that opens the rating dialogue through RateMeModule.
+/// UI hook that opens the rating dialogue, RateMeDialog.
 /// </summary>
 public class ShowRateMe : MonoBehaviour
 {
     public void Action()
     {
-        RateMeModule.Instance.ShowDialogue(true, false);
+        RateMeDialog.Instance.EnableDialog(true);
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using AdsInterop;
+using static FenveFen.AdsInterop;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.SceneManagement;

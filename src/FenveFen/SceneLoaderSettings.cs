@@ -1,4 +1,4 @@
-using AdsInterop;
+using static FenveFen.AdsInterop;
 using System.Collections.Generic;
 using UnityEngine;
 

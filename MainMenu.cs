@@ -1,0 +1,1 @@
+namespace Host { public static partial class SceneBuilders { public static void MainMenu() { } } }

@@ -1,0 +1,5 @@
+namespace FenveFen {
+	public static class ProjectSettingsManager {
+		public static ProjectSettingsContainer settings = new ProjectSettingsContainer();
+	}
+}
