@@ -1354,8 +1354,9 @@ public class PlaygroundController : MonoBehaviour
 	public void updateCheckOutPayed()
 	{
 		PayingController.Instance.payingGUIPayedMesh.text = payed.ToString();
-		// An exact payment locks all money. After the transition and a 1-second delay, Hippo's
-		// picks are shown; ContinueResult shows George's once ResulttList signals the end.
+		// An exact payment locks all money. After the transition and a 1-second delay, the result
+		// paper returns and Hippo's picks are shown; ContinueResult shows George's once ResulttList
+		// signals the end.
 		if(payed == price)
 		{			
 			foreach(var money in PayingController.Instance.allMoney)
@@ -1375,6 +1376,7 @@ public class PlaygroundController : MonoBehaviour
 
 				DOVirtual.DelayedCall(1,() => {
 					setGameState(GameStates.ShowingResult);		
+					initResult();
 
 					hippoList.ShowList();
 					georgeList.ShowList();
@@ -1560,11 +1562,11 @@ public class PlaygroundController : MonoBehaviour
 
 		for(int i = 0 ; i < TrolleyController.Instance.goodsInTrolley.Count; i++)
 		{
-			// Each owner's picks are listed separately, with 1 marking a task item.
-			// countObjectOfTask accumulates across both owners.
+			// Each owner's picks are listed separately, with 1 marking a task item (one of the five,
+			// not the extra that initResult appends). countObjectOfTask accumulates across both owners.
 			if(TrolleyController.Instance.GetOwners[TrolleyController.Instance.goodsInTrolley[i]] == personage){
 				sprites.Add(TrolleyController.Instance.goodsInTrolley[i].spriteRenderer.sprite);
-				if(CheckTheContents(TrolleyController.Instance.goodsInTrolley[i].name, taskGoodsList)){
+				if(CheckTheContents(TrolleyController.Instance.goodsInTrolley[i].name, taskGoodsList.GetRange(0, 5))){
 					listResult.Add(1);
 					countObjectOfTask ++;
 				}else

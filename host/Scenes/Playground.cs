@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using FenveFen;
 using Spine.Unity;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Host
 {
@@ -56,8 +55,8 @@ namespace Host
 			paying.ConvayerLane = Sprite("ConveyorLane", checkout.transform, -6, -1.5f, 4, 0.5f).AddComponent<Animator>();
 			paying.bagsTransform = Sprite("Bags", checkout.transform, -0.5f, -1.5f, 1.5f, 1.5f).transform;
 
-			// The trolley with George in it, its six places, EXTRA and the overlay.
-			// The trolley, Dad and George are tweened back to local y 0, so each stands on a spot.
+			// The trolley with George in it, its six places, EXTRA and the overlay. The trolley, Dad
+			// and George are tweened back to local y 0, so each stands on a spot.
 			var trolley = Sprite("Trolley", Make.Object("TrolleySpot", shopping.transform, -5.5f, -3.2f).transform, 0, 0, 3, 2).AddComponent<TrolleyController>();
 			Make.Collider(trolley.gameObject, 3, 2);
 			trolley.placeholdersGroup = Make.Object("TrolleyPlaces", trolley.transform);
@@ -146,9 +145,9 @@ namespace Host
 			pc.pauseGUI = (RectTransform)Make.UI("PauseGUI", hud.transform).transform;
 			pc.pausebutton = Button("Pause", pc.pauseGUI, 800, 420, 100, ButtonController.Button.Pause).gameObject;
 			pc.resumeButton = Button("Resume", hud.transform, 0, -150, 200, ButtonController.Button.Resume).gameObject;
-			pc.speedUpButton = Button("SpeedUp", hud.transform, 800, 280, 100, ButtonController.Button.SpeedUp).gameObject;
-			pc.speedDownButton = Button("SpeedDown", hud.transform, 800, 160, 100, ButtonController.Button.SpeedDown).gameObject;
-			var slot = Make.UI("CheckoutButtonSlot", hud.transform, 1050, -50);
+			pc.speedUpButton = Button("SpeedUp", hud.transform, 800, 310, 100, ButtonController.Button.SpeedUp).gameObject;
+			pc.speedDownButton = Button("SpeedDown", hud.transform, 680, 310, 100, ButtonController.Button.SpeedDown).gameObject;
+			var slot = Make.UI("CheckoutButtonSlot", hud.transform, 1050, -200);
 			pc.GoToCheckOutbutton = (RectTransform)Button("GoToCheckOut", slot.transform, 0, 0, 150, ButtonController.Button.GoToCheckOut).transform;
 			pc.soundButton = Button("SoundButton", hud.transform, -820, -420, 80, ButtonController.Button.Sounds, true);
 			pc.musicButton = Button("MusicButton", hud.transform, -720, -420, 80, ButtonController.Button.Music, true);
@@ -230,7 +229,6 @@ namespace Host
 			var go = Sprite("Shelf_" + type, parent, 0, 0, 9, 5);
 			var shelf = go.AddComponent<ShelveController>();
 			shelf.type = type;
-			shelf.spriteRederer = go.GetComponent<SpriteRenderer>();
 			shelf.placeholderGroup = Make.Object("Places", go.transform);
 			for (int i = 0; i < 6; i++)
 				Make.Object("Place " + i, shelf.placeholderGroup.transform, (i % 3 - 1) * 3, i < 3 ? 1.2f : -0.8f);
@@ -295,7 +293,6 @@ namespace Host
 			var go = Make.Object(name, parent, 20, y);
 			go.tag = tag;
 			var list = go.AddComponent<ResulttList>();
-			list.posX = -1;
 			list.setPointsOb = Make.Object(name + "Picks", go.transform).transform;
 			list.setPointsVal = Make.Object(name + "Marks", go.transform).transform;
 			for (int i = 0; i < 6; i++)

@@ -1,4 +1,4 @@
-// Stand-in for the SimpleJSON parser: JSON.Parse and the node members the game reads, handed on to System.Text.Json.
+// A stand-in for the SimpleJSON parser: JSON.Parse and the node members the game reads, handed on to System.Text.Json.
 using System.Collections.Generic;
 using System.Text.Json;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's object model: Object with Unity's null rules, GameObject,
+// A stand-in for the Unity engine's object model: Object with Unity's null rules, GameObject,
 // Component, Behaviour, MonoBehaviour (coroutines, InvokeRepeating), Transform and RectTransform,
 // the yield instructions and the attributes the game uses. The world that runs them is Engine.cs.
 using System;

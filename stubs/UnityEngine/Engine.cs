@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's player loop: the world of live objects, their messages in Unity's
+// A stand-in for the Unity engine's player loop: the world of live objects, their messages in Unity's
 // order (Awake, OnEnable, Start, Update, OnDisable, OnDestroy, ...), Instantiate, Destroy at the end of
 // the frame, coroutines, InvokeRepeating and scene loading. Engine is what the host and the tests drive.
 using System;
@@ -182,7 +182,7 @@ namespace UnityEngine
 		{
 			for (Type t = type; t != null && !IsStub(t); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly)
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly)
 						yield return f;
 		}
 
@@ -357,7 +357,7 @@ namespace UnityEngine
 				bool stub = IsStub(t);
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType))
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType))
 						continue;
 					if (!stub && (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serializable(f.FieldType)))
 						continue;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's maths types (Vector2, Vector3, Quaternion, Color, Mathf, Bounds, Rect):
+// A stand-in for the Unity engine's maths types (Vector2, Vector3, Quaternion, Color, Mathf, Bounds, Rect):
 // plain value types with the operations the game, the host and the tests use.
 using System;
 

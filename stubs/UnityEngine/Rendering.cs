@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's camera, renderers, 2D physics, animator and audio: no pixels are
+// A stand-in for the Unity engine's camera, renderers, 2D physics, animator and audio: no pixels are
 // drawn and no sound is heard; sizes, colours, overlaps, animation events and clip lengths are real.
 using System;
 using System.Collections.Generic;
@@ -173,7 +173,8 @@ namespace UnityEngine
 				return false;
 			Vector3 centre = transform.TransformPoint(offset);
 			Vector3 scale = transform.lossyScale;
-			return Math.Abs(point.x - centre.x) <= Math.Abs(size.x * scale.x) / 2 && Math.Abs(point.y - centre.y) <= Math.Abs(size.y * scale.y) / 2;
+			float w = Math.Abs(size.x * scale.x), h = Math.Abs(size.y * scale.y);
+			return w > 0 && h > 0 && Math.Abs(point.x - centre.x) <= w / 2 && Math.Abs(point.y - centre.y) <= h / 2;
 		}
 	}
 

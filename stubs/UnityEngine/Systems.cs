@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's services: Time (fixed frame step, timeScale), Random (seedable),
+// A stand-in for the Unity engine's services: Time (fixed frame step, timeScale), Random (seedable),
 // Debug (standard output and error), Screen, PlayerPrefs (a file under persistentDataPath),
 // Application, Handheld, Resources (files under src/Resources), SceneManager and Input (fed by the host).
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI, events and event system: the components keep their state and raise their
+// A stand-in for Unity's UI, events and event system: the components keep their state and raise their
 // events for real (a click through IPointerClickHandler, Toggle.isOn raising onValueChanged on a
 // change, ToggleGroup, Dropdown options); nothing is drawn.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads plug-in: the ad request and its builder.
+// A stand-in for the Google Mobile Ads plug-in: the ad request and its builder.
 using System.Collections.Generic;
 
 namespace GoogleMobileAds.Api

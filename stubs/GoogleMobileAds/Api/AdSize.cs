@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads plug-in: a banner's size in dp and its places on the screen.
+// A stand-in for the Google Mobile Ads plug-in: a banner's size in dp and its places on the screen.
 namespace GoogleMobileAds.Api
 {
 	public class AdSize

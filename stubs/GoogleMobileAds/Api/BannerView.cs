@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads plug-in: the banner and the native-style banner, views laid over the game.
+// A stand-in for the Google Mobile Ads plug-in: the banner and the native-style banner, views laid over the game.
 using System;
 using UnityEngine;
 

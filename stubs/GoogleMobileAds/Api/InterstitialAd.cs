@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads plug-in: the full-screen ads, interstitial and rewarded.
+// A stand-in for the Google Mobile Ads plug-in: the full-screen ads, interstitial and rewarded.
 using System;
 using UnityEngine;
 

@@ -1,1 +1,0 @@
-namespace Host { public static partial class SceneBuilders { public static void MainMenu() { } } }
