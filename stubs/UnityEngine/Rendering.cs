@@ -8,7 +8,6 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 1);
 
 		public static Camera main

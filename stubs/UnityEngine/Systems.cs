@@ -58,8 +58,6 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { Write(LogType.Log, message); }
 
-		public static void LogWarning(object message) { Write(LogType.Warning, message); }
-
 		public static void LogError(object message) { Write(LogType.Error, message); }
 
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
@@ -333,12 +331,6 @@ namespace UnityEngine
 		public static void SetTouch(Vector2 screenPosition, TouchPhase phase)
 		{
 			pendingTouch = new Touch { position = screenPosition, phase = phase };
-		}
-
-		public static void ReleaseTouch()
-		{
-			if (current.HasValue)
-				SetTouch(current.Value.position, TouchPhase.Ended);
 		}
 
 		public static void PressKey(KeyCode key)

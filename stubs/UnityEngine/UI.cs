@@ -19,8 +19,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction call) { calls.Add(call); }
 
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
-
 		public void Invoke()
 		{
 			foreach (var call in calls.ToArray())
@@ -34,8 +32,6 @@ namespace UnityEngine.Events
 		List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-
-		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
 
 		public void Invoke(T0 arg0)
 		{
@@ -93,10 +89,7 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(RectTransform))]
 	public class Selectable : MonoBehaviour
 	{
-		public bool interactable = true;
 		public Graphic targetGraphic;
-
-		protected bool CanClick() { return interactable && isActiveAndEnabled; }
 	}
 
 	public class Button : Selectable, IPointerClickHandler
@@ -107,7 +100,7 @@ namespace UnityEngine.UI
 
 		public void OnPointerClick(PointerEventData eventData)
 		{
-			if (CanClick())
+			if (isActiveAndEnabled)
 				onClick.Invoke();
 		}
 	}
@@ -136,9 +129,7 @@ namespace UnityEngine.UI
 
 		public void OnPointerClick(PointerEventData eventData)
 		{
-			if (!CanClick())
-				return;
-			if (on && group != null && !group.allowSwitchOff)
+			if (!isActiveAndEnabled || on && group != null)
 				return;
 			isOn = !on;
 		}
@@ -146,8 +137,6 @@ namespace UnityEngine.UI
 
 	public class ToggleGroup : MonoBehaviour
 	{
-		public bool allowSwitchOff;
-
 		internal void TurnOthersOff(Toggle active)
 		{
 			foreach (var toggle in transform.root.GetComponentsInChildren<Toggle>(true))
