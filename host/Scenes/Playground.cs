@@ -21,6 +21,7 @@ namespace Host
 			pc.speach = pc.gameObject.AddComponent<AudioSource>();
 			Make.Object("InputManager").AddComponent<InputManager>().touchInputMask = -1;
 			Make.Object("BackKey").AddComponent<SwitchBackToScene>().target_scene = Scenes.MainMenu;
+			Make.Object("BannerCollider").AddComponent<BannerPannelCollider>();
 
 			// Prefabs, kept out of the scene under an inactive holder.
 			var prefabs = Make.Object("Prefabs");

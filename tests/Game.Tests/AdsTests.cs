@@ -144,7 +144,7 @@ namespace Game.Tests
 			Engine.Run(3);
 			Assert.Equal("Playground", Scene);
 			Assert.True(TestWorld.Logged("Ads: showing interstitial " + NeatInter));
-			var collider = new GameObject("BannerCollider").AddComponent<BannerPannelCollider>().GetComponent<BoxCollider2D>();
+			var collider = Driver.Find("BannerCollider").GetComponent<BoxCollider2D>();
 
 			Driver.Click("GoodGeorge");
 			Engine.Run(12);

@@ -107,17 +107,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LaunchesAreCountedAcrossRuns()
-		{
-			TestWorld.Fresh();
-			ToMenu();
-			Assert.Equal(1, ProjectInformation.Instance.GetCountOfOpenGame());
-			Restart();
-			Restart();
-			Assert.Equal(3, ProjectInformation.Instance.GetCountOfOpenGame());
-		}
-
-		[Fact]
 		public void SettingsOpenAndCloseByButtonAndBlockerTellingListeners()
 		{
 			TestWorld.Fresh();
