@@ -24,11 +24,13 @@ namespace DG.Tweening
 		// Running top-level tweens; tweens joined into a sequence are driven by it instead.
 		internal static readonly List<Tween> tweens = new List<Tween>();
 		static readonly List<Tween> frame = new List<Tween>();
+		static bool safeMode;
 
 		// Recycling and logging have no counterpart here, and destroyed targets are always killed
-		// silently, which is what safe mode gives.
+		// silently. Safe mode also keeps a callback that throws from ending the frame.
 		public static DOTweenInit Init(bool recycleAllByDefault, bool useSafeMode, LogBehaviour logBehaviour)
 		{
+			safeMode = useSafeMode;
 			return new DOTweenInit();
 		}
 
@@ -84,14 +86,22 @@ namespace DG.Tweening
 					t.Stop();
 					continue;
 				}
-				if (!t.isPaused)
+				if (t.isPaused)
+					continue;
+				try {
 					t.Advance(t.isIndependentUpdate ? unscaledDeltaTime : deltaTime);
+				} catch (Exception e) when (safeMode) {
+					// Like the library's safe mode: tell of it, kill the tween and go on.
+					UnityEngine.Debug.Log("DOTween safe mode: a tween callback threw (" + e.Message + "), the tween is killed");
+					t.Stop();
+				}
 			}
 			frame.Clear();
 		}
 
 		internal static void EngineReset()
 		{
+			safeMode = false;
 			foreach (var t in tweens)
 				t.active = false;
 			tweens.Clear();

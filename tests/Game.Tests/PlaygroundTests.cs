@@ -404,8 +404,12 @@ namespace Game.Tests
 			Assert.Equal("ResultCross", marks.GetChild(1).GetComponent<SpriteRenderer>().sprite.name);
 			Assert.True(TestWorld.Logged("mp_add_9") && TestWorld.Logged("mp_add_11"));
 			Assert.Equal(1, TestWorld.Count("applause"));
+			// Clicked once the last pick is marked, while the picks still show: their last call comes after
+			// the Playground is gone.
+			Until(() => marks.GetChild(1).localScale.x > 0.99f, 4);
 			Driver.Click("FinalMenuButton");
 			Assert.True(Within(() => SceneManager.GetActiveScene().name == "MainMenu", 4));
+			Assert.True(Within(() => GameObject.Find("Logo") != null && Math.Abs(GameObject.Find("Logo").transform.position.y - 3) < 0.01f, 6));
 		}
 
 		[Fact]
