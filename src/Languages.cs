@@ -15,10 +15,7 @@ public static class Languages
 		German,
 		French,
 		Spanish,
-		Italian,
-		Portuguese,
-		Chinese,
-		Japanese
+		Italian
 	}
 
 	public delegate void LangChangeDelegate(Language lang);

@@ -94,8 +94,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -168,8 +166,6 @@ namespace UnityEngine
 					found.Add((T)(object)c);
 			return found.ToArray();
 		}
-
-		public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
 

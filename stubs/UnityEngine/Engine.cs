@@ -431,11 +431,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		internal static bool HasMethod(Component c, string name)
-		{
-			return FindMethod(c.GetType(), name) != null;
-		}
-
 		/// <summary>
 		/// Calls a message by name, private ones too; an exception is logged, as Unity does, and
 		/// the frame goes on.

@@ -59,14 +59,7 @@ namespace UnityEngine
 
 	public class Texture2D : Object
 	{
-		public int width { get; private set; }
-		public int height { get; private set; }
-
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
+		public Texture2D(int width, int height) { }
 	}
 
 	/// <summary>
@@ -207,7 +200,6 @@ namespace UnityEngine
 	public enum AnimatorUpdateMode
 	{
 		Normal,
-		AnimatePhysics,
 		UnscaledTime
 	}
 

@@ -40,16 +40,12 @@ namespace UnityEngine
 
 		public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
 
-		public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
-
 		public static float value { get { return (float)random.NextDouble(); } }
 	}
 
 	public enum LogType
 	{
 		Error,
-		Assert,
-		Warning,
 		Log,
 		Exception
 	}
@@ -302,7 +298,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27,
 		F12 = 293
 	}
@@ -385,8 +380,7 @@ namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode
 	{
-		Single,
-		Additive
+		Single
 	}
 
 	public struct Scene

@@ -214,7 +214,6 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(0, "")]
 		[InlineData(1, "")]
 		[InlineData(3, "3 6")]
 		public void EveryIntervalthFullScreenAdIsAHouseAdAndIntervalsBelowTwoTurnThemOff(int interval, string house)

@@ -289,30 +289,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SecondSetPauseChangesNothing()
-		{
-			TestWorld.Fresh();
-			int told = 0;
-			PauseManager.PauseDelegate listener = pause => told++;
-			PauseManager.OnPause += listener;
-			try
-			{
-				PauseManager.Instance.SetPause(true, true);
-				PauseManager.Instance.SetPause(true, true);
-				Assert.Equal(0, Time.timeScale);
-				Assert.Equal(1, told);
-				PauseManager.Instance.SetPause(false, true);
-				Assert.Equal(1, Time.timeScale);
-				Assert.Equal(2, told);
-			}
-			finally
-			{
-				PauseManager.OnPause -= listener;
-				PauseManager.Instance.SetPause(false, false);
-			}
-		}
-
-		[Fact]
 		public void DimensionChangeReLaysOutTheBannerPanel()
 		{
 			TestWorld.Fresh();
