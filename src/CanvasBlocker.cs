@@ -26,9 +26,6 @@ public class CanvasBlocker : MonoBehaviour, IPointerClickHandler
 		remove { OnClickCallback -= value; }
 	}
 
-	/// <summary>
-	/// Both enable and disable pass true, so listeners cannot tell a lock from an unlock.
-	/// </summary>
 	private void OnEnable()
 	{
 		if (OnCanvasLock != null)
@@ -41,7 +38,7 @@ public class CanvasBlocker : MonoBehaviour, IPointerClickHandler
 	{
 		if (OnCanvasLock != null)
 		{
-			OnCanvasLock(true);
+			OnCanvasLock(false);
 		}
 	}
 

@@ -235,12 +235,12 @@ public static class GTransitions
         }
 
         // A second pass, so a finished transition has had its target applied this frame before it
-        // is removed.
+        // is removed. A paused one waits, so one completed while paused ends once resumed.
         for (int i = threads.Count - 1; i >= 0; i--)
         {
             GThread thread = threads[i];
 
-            if (thread.time >= thread.duration + thread.delay)
+            if (!thread.pause && thread.time >= thread.duration + thread.delay)
             {
                 if (thread.onEnd != null)
                 {

@@ -198,7 +198,7 @@ public class GoodController : InputBase
 		
 		}
         // Heaps stay on the shelf; a single good sprite named like the heap sprite is spawned and
-        // sent instead. If no name matches, nothing is sent.
+        // sent instead. If no name matches, nothing is sent and the spawned copy is destroyed.
         if (isHeap)
         {
             // instantiate half-empty GroceryGO
@@ -263,7 +263,7 @@ public class GoodController : InputBase
 
                 }
             }
-            
+            Destroy(go);
 
         }
         else

@@ -30,7 +30,7 @@ public class LocalizationManager
                 if(!str.Key.Equals(KEY))
                         lang_content.Add(str.Key.Trim(), str.Value.ToString().Trim());
             // A repeated key makes Add throw, and Init stops before is_ready is set.
-            languages.Add(languages_text[i][KEY].ToString(), lang_content);
+            languages.Add(textKey, lang_content);
         }
         is_ready = true;
     }

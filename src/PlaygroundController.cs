@@ -1169,7 +1169,7 @@ public class PlaygroundController : MonoBehaviour
 			}
 		});
 
-		PayingController.Instance.MoneyGUI.transform.DOLocalMoveY (PayingController.Instance.MoneyGUI.transform.position.y-3, 0.8f).SetEase(Ease.InFlash);
+		PayingController.Instance.MoneyGUI.transform.DOLocalMoveY (PayingController.Instance.MoneyGUI.transform.localPosition.y-3, 0.8f).SetEase(Ease.InFlash);
 		dadController.stand();
 		peppaController.stand();
 		georgeController.stand();

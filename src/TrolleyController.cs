@@ -76,12 +76,12 @@ public class TrolleyController : InputBase
     }
 
     /// <summary>
-    /// Removes a good and hands back filledPlaceHolders[0], the oldest filled placeholder,
-    /// whichever placeholder held the good.
+    /// Removes a good and hands back the placeholder that held it.
     /// </summary>
     public void freePlaceHolder(GoodController item)
     {
         if (item == null) return;
+        var holder = item.transform.parent.gameObject;
 
         for (int i = 0; i < goodsInTrolley.Count; i++)
             if (i < goodsInTrolley.Count && goodsInTrolley[i] != null && goodsInTrolley[i].Equals(item))
@@ -92,8 +92,7 @@ public class TrolleyController : InputBase
 
         item.transform.parent = PlaygroundController.Instance.gameObject.transform;
 
-        if (filledPlaceHolders.Count > 0 && filledPlaceHolders[0] != null) freePlaceHolders.Add(filledPlaceHolders[0]);
-        if (filledPlaceHolders.Count > 0) filledPlaceHolders.RemoveAt(0);
+        if (filledPlaceHolders.Remove(holder)) freePlaceHolders.Add(holder);
 
 
         // The good flies off over 0.1s and is destroyed; SetLink kills the tween if the trolley
@@ -101,7 +100,8 @@ public class TrolleyController : InputBase
         item.transform.DOLocalMoveX(-10, .1f).SetLink(gameObject);
         item.transform.DOLocalMoveY(10, .1f).SetLink(gameObject).OnComplete(() =>
         {
-            if (item != null) Destroy(item.gameObject);
+            if (item == null) return;
+            Destroy(item.gameObject);
             item.boxCollder2d.enabled = true;
         });
         // Only the first task entry with the same name is updated: its dash is hidden and the
@@ -145,7 +145,7 @@ public class TrolleyController : InputBase
                     temp.transform.DOMoveX(-5, .5f).SetLink(gameObject);
                     temp.transform.DOMoveY(10, .5f).SetLink(gameObject).OnComplete(() =>
                     {
-                        Destroy(temp);
+                        Destroy(temp.gameObject);
                     });
                     // Dropping the oldest good from the list is what lets the following
                     // addToTrolley pass its room check.
@@ -245,13 +245,9 @@ public class TrolleyController : InputBase
 
     private void updateAnimatedList()
     {
-        for (int i = 0; i < PlaygroundController.Instance.animatedObjects.Count; i++)
-            for (int j = 0; j < goodsInTrolley.Count; j++)
-                if (!PlaygroundController.Instance.animatedObjects[i].Equals(goodsInTrolley[j]))
-                {
-                    PlaygroundController.Instance.animatedObjects.RemoveAt(i);
-                    break;
-                }
+        for (int i = PlaygroundController.Instance.animatedObjects.Count - 1; i >= 0; i--)
+            if (!goodsInTrolley.Contains(PlaygroundController.Instance.animatedObjects[i]))
+                PlaygroundController.Instance.animatedObjects.RemoveAt(i);
     }
 
     private void updateTaskList()
@@ -263,7 +259,7 @@ public class TrolleyController : InputBase
     private void CheckIfGoodsCountNotEqualPlacehldrs()
     {
         //Fixing free Placeholders
-        for (int i = 0; i < filledPlaceHolders.Count; i++)
+        for (int i = filledPlaceHolders.Count - 1; i >= 0; i--)
             if (filledPlaceHolders[i].transform.childCount == 0)
             {
                 freePlaceHolders.Add(filledPlaceHolders[i]);
@@ -290,7 +286,7 @@ public class TrolleyController : InputBase
                     goodsInTrolley[i].GetComponent<SpriteRenderer>().sortingLayerName = "Default";
                     filledPlaceHolders.Add(freePlaceHolders[i]);
                     if (i == goodsInTrolley.Count - 1)
-                        for (int j = 0; j <= i; j++)
+                        for (int j = i; j >= 0; j--)
                             if (j < freePlaceHolders.Count)
                                 freePlaceHolders.RemoveAt(j);
                 }
@@ -308,7 +304,7 @@ public class TrolleyController : InputBase
         PlaygroundController.Instance.fullGui.transform.localScale = new Vector3(0, 0, 0);
 
         //Checks for destoyed objects in trolley
-        for (int i = 0; i < goodsInTrolley.Count; i++)
+        for (int i = goodsInTrolley.Count - 1; i >= 0; i--)
             if (goodsInTrolley[i] == null)
                 goodsInTrolley.RemoveAt(i);
 

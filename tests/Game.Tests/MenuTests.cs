@@ -111,9 +111,11 @@ namespace Game.Tests
 		{
 			TestWorld.Fresh();
 			ToMenu();
-			string told = "";
+			string told = "", locks = "";
 			SettingsPanel.Callback listener = shown => told += shown ? "+" : "-";
+			CanvasBlocker.Callback blocker = locked => locks += locked ? "+" : "-";
 			SettingsPanel.OnSettingsShown += listener;
+			CanvasBlocker.OnCanvasLocked += blocker;
 			try
 			{
 				var pannel = Get<SettingsPanel>("SettingsPanel").pannel;
@@ -133,10 +135,12 @@ namespace Game.Tests
 				Engine.Run(0.3f);
 				Assert.False(pannel.gameObject.activeSelf);
 				Assert.Equal("+-+-", told);
+				Assert.Equal("+-+-", locks);
 			}
 			finally
 			{
 				SettingsPanel.OnSettingsShown -= listener;
+				CanvasBlocker.OnCanvasLocked -= blocker;
 			}
 		}
 
@@ -324,9 +328,11 @@ namespace Game.Tests
 			GEffects.PauseTransition(go, true);
 			Frames(30);
 			Assert.Equal(1.5f, go.transform.position.x, 1);
-			GEffects.PauseTransition(go, false);
 			Assert.True(GEffects.CompleteTransition(go));
+			Frames(1);
 			Assert.Equal(1.5f, go.transform.position.x, 1);
+			Assert.Equal("start ", events);
+			GEffects.PauseTransition(go, false);
 			Frames(1);
 			Assert.Equal(new Vector3(3, 6, 0), go.transform.position);
 			Assert.Equal("start end", events);

@@ -242,8 +242,10 @@ namespace Game.Tests
 		public void TrolleyOverlayLaysGoodsOutATappedOneLeavesTrolleyAndListATapOutsideCloses()
 		{
 			Shop();
+			Take(g => !Listed(g));
 			string listed = Take(Listed);
 			Take(g => !Listed(g) && !InTrolley(g));
+			var places = Trolley.goodsInTrolley.ConvertAll(g => g.transform.parent);
 			Driver.Tap("Trolley");
 			Engine.Run(0.5f);
 			Assert.True(Trolley.isUiOpened);
@@ -254,7 +256,7 @@ namespace Game.Tests
 
 			Driver.Tap(good.transform.position);
 			Engine.Run(0.3f);
-			Assert.Single(Trolley.goodsInTrolley);
+			Assert.Equal(2, Trolley.goodsInTrolley.Count);
 			Assert.True(good == null);
 			Assert.Equal(0, Pc.taskGoodsInTrolleyCount);
 			Assert.Equal(Vector3.zero, Pc.taskDashesList[ListIndex(listed)].transform.localScale);
@@ -264,7 +266,9 @@ namespace Game.Tests
 			Engine.Run(0.5f);
 			Assert.False(Trolley.isUiOpened);
 			Assert.Equal(States.Playing, State);
-			Assert.Equal("placeholder", Trolley.goodsInTrolley[0].transform.parent.tag);
+			places.RemoveAt(i);
+			Assert.Equal(places, Trolley.goodsInTrolley.ConvertAll(g => g.transform.parent));
+			Assert.Equal(Trolley.goodsInTrolley, Pc.animatedObjects);
 		}
 
 		[Fact]
