@@ -617,11 +617,12 @@ namespace FenveFen
         {
             // Forces an immediate reload because NativeReadyChanged is given force_load; ad_pos
             // and ad_size are not used here.
+            var was_visible = native_visible;
             NativeReadyChanged(false, true);
-            // LoadNativeAd already hid the ad; hiding again keeps a not-visible native ad hidden.
-            if(!native_visible)
+            // LoadNativeAd hid the ad; a native ad that was shown is shown again.
+            if(was_visible)
             {
-                HideNativeAd();
+                ShowNativeAd();
             }
         }
 

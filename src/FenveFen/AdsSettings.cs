@@ -92,7 +92,10 @@ namespace FenveFen
 
 				for( int i = 0; i < str_list.Length; i++ )
 				{
-					new_providers_order.Add( ( AdNetwork )Enum.Parse( typeof( AdNetwork ), str_list[i].ToString() ) );
+					AdNetwork network;
+
+					if( Enum.TryParse( str_list[i], out network ) )
+						new_providers_order.Add( network );
 				}
 			}
 			else
@@ -157,7 +160,7 @@ namespace FenveFen
 			PlayerPrefs.Save();
 		}
 
-		public static void ReadFromString( this float target, string val )
+		public static void ReadFromString( this ref float target, string val )
 		{
 			float f_val;
 
@@ -165,7 +168,7 @@ namespace FenveFen
 				target = f_val;
 		}
 
-		public static void ReadFromString( this bool target, string val )
+		public static void ReadFromString( this ref bool target, string val )
 		{
 			bool b_val;
 
@@ -174,7 +177,7 @@ namespace FenveFen
 
 		}
 
-		public static void ReadFromString( this int target, string val )
+		public static void ReadFromString( this ref int target, string val )
 		{
 			int i_val;
 

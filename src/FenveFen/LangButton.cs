@@ -36,7 +36,7 @@ namespace FenveFen {
 				}
 				for (int i = toggles_parrent.childCount - 1; i >= 0; i--) {
 					// Iterates in reverse because children are removed while indexing.
-					Destroy(toggles_parrent.GetChild(i).gameObject);
+					DestroyImmediate(toggles_parrent.GetChild(i).gameObject);
 				}
 				var tg = toggles_parrent.GetComponent<ToggleGroup>();
 				foreach (var pair in lang_icons) {

@@ -13,7 +13,7 @@ namespace FenveFen {
 			Vector2 target_pivot = Vector2.one * 0.5f;
 			rt.pivot = target_pivot; 
 			Vector2 pivot_shift = target_pivot - prev_pivot;
-			rt.anchoredPosition += MultiplyV2 (new Vector2[] { pivot_shift, rt.sizeDelta, rt.localScale });
+			rt.anchoredPosition += MultiplyV2 (new Vector2[] { pivot_shift, rt.rect.size, rt.localScale });
 		}
 		/// <summary>
 		/// The product of all vectors component-wise; null or empty input gives (1,1).

@@ -52,8 +52,7 @@ namespace FenveFen
 
         void Awake()
         {
-            // Only the first instance registers and persists; a later copy still subscribes to ad
-            // events in OnEnable but keeps running without setting up its own fade screen.
+            // Only the first instance registers and persists; a later copy destroys its object.
             if (!Instance)
             {
                 Instance = this;
@@ -82,6 +81,10 @@ namespace FenveFen
                     fadeScreen.AddComponent<FadeContentEnabler>();
                 }
             }
+            else
+            {
+                Destroy(gameObject);
+            }
         }
 
         void OnEnable()
@@ -97,6 +100,8 @@ namespace FenveFen
 
         void Start()
         {
+            if (Instance != this)
+                return;
             // This assignment makes the inspector value of splash_transition have no effect.
             splash_transition = true;
             if (splash_transition){
@@ -235,8 +240,8 @@ namespace FenveFen
         /// <param name="override_duration">if greater than zero, overrides transition duration with this value.</param>
         public void SwitchToScene(Scenes target_scene, TransitionMethod method = TransitionMethod.Default, float override_duration = -1f, LoadSceneMode load_mode = LoadSceneMode.Single)
         {
-            // A call made while a transition is running is dropped, not queued, so the splash
-            // loop's calls are lost if splash_duration is shorter than a full transition.
+            // A call made while a transition is running is dropped, not queued; the splash loop
+            // waits for its transition to end before the next call.
             if (IsLoadingLevel()) return;
 
             SetTargetScene(target_scene);
@@ -267,9 +272,11 @@ namespace FenveFen
             for (int i = 0; i < splash_scenes.Count; i++)
             {
                 // Each splash scene gets splash_duration seconds counted from the start of its
-                // transition, including the fade time.
+                // transition, including the fade time, and at least until the transition has ended.
                 SwitchToScene(splash_scenes[i]);
                 yield return new WaitForSeconds(splash_duration);
+                while (IsLoadingLevel())
+                    yield return null;
             }
 
             SwitchToScene(first_scene);
@@ -530,9 +537,9 @@ namespace FenveFen
                 SceneManager.LoadScene(next, load_mode);
             }
 
-            // With Additive mode the loaded scene never becomes active by itself, so this loop
-            // would not end unless something else makes it active.
-            while (!IsSceneActive(next))
+            // Waits until the scene is loaded; with Additive mode it is loaded without becoming
+            // active.
+            while (!IsSceneLoaded(next))
             {
                 yield return null;
             }

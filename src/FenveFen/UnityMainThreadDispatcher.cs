@@ -103,8 +103,10 @@ namespace FenveFen
 
         void OnDestroy()
         {
-            // Clearing lets the next Instance access create a fresh dispatcher.
-            instance = null;
+            // Clearing lets the next Instance access create a fresh dispatcher; a duplicate being
+            // destroyed leaves the live instance in place.
+            if (instance == this)
+                instance = null;
         }
     }
 }

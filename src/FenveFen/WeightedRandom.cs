@@ -49,7 +49,7 @@ namespace FenveFen
             if (lower != upper)
                 return mid;
 
-            return lookups[lower] >= needle ? lower : (lower + 1);
+            return lookups[lower] >= needle || lower == lookups.Length - 1 ? lower : (lower + 1);
         }
 
         /// <summary>

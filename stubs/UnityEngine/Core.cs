@@ -62,6 +62,11 @@ namespace UnityEngine
 			World.Destroy(obj);
 		}
 
+		public static void DestroyImmediate(Object obj)
+		{
+			World.DestroyNow(obj);
+		}
+
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;

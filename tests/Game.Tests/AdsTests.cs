@@ -247,6 +247,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ReadFromStringTakesValidTextAndKeepsTheValueOtherwise()
+		{
+			float f = 1;
+			bool b = false;
+			int n = 1;
+			f.ReadFromString("3");
+			b.ReadFromString("true");
+			n.ReadFromString("7");
+			Assert.Equal((3f, true, 7), (f, b, n));
+			f.ReadFromString("x");
+			b.ReadFromString("");
+			n.ReadFromString("1.5");
+			Assert.Equal((3f, true, 7), (f, b, n));
+		}
+
+		[Fact]
 		public void EmptyIdsAreRefusedAndOnlyRewardedAdsLoadWhileAdsAreOff()
 		{
 			TestWorld.Fresh();

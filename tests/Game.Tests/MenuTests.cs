@@ -51,6 +51,8 @@ namespace Game.Tests
 		{
 			TestWorld.Fresh();
 			TestWorld.Load("InitScene");
+			// The loader's own default, whose full transition outlasts the splash's two seconds.
+			SceneLoader.Instance.transition_duration = 1;
 			var fade = SceneLoader.Instance.fadeScreen.GetComponent<CanvasGroup>();
 			Assert.Equal(Languages.Language.English, Languages.GetLanguage());
 			Assert.NotNull(GameObject.Find("Game").GetComponent<AudioSource>());
@@ -58,7 +60,7 @@ namespace Game.Tests
 
 			string scenes = Scene;
 			float darkest = 0;
-			for (int i = 0; i < 150; i++)
+			for (int i = 0; i < 180; i++)
 			{
 				Engine.Step();
 				if (!scenes.EndsWith(Scene))
@@ -72,6 +74,13 @@ namespace Game.Tests
 			Assert.True(TestWorld.Logged("Analytics: StartApplication"));
 			Assert.True(TestWorld.Logged("Analytics: LogScreen OBTAVEL_Splash"));
 			Assert.True(TestWorld.Logged("Analytics: LogScreen MainMenu"));
+
+			var loader = SceneLoader.Instance;
+			TestWorld.Load("InitScene");
+			Engine.Run(3);
+			Assert.Same(loader, SceneLoader.Instance);
+			Assert.Equal(1, TestWorld.Count("Analytics: StartApplication"));
+			Assert.False(TestWorld.Logged("Exception"));
 		}
 
 		[Fact]
