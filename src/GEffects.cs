@@ -283,9 +283,8 @@ public static class GEffects
             }
             else
             {
-                Callback cb = callback;
                 // sprite.gameObject is obj itself here.
-                Fade(sprite.gameObject, time, 0, 1, 0, null, cb);
+                Fade(sprite.gameObject, time, 0, 1, 0, null, callback);
             }
         }
     }
@@ -349,8 +348,7 @@ public static class GEffects
             }
             else
             {
-                Callback cb = callback;
-                Fade(sprite.gameObject, time, 1, 0, 0, null, cb);
+                Fade(sprite.gameObject, time, 1, 0, 0, null, callback);
             }
         }
     }

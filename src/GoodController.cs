@@ -221,7 +221,6 @@ public class GoodController : InputBase
                         // already in the trolley do not add to taskGoodsInTrolleyCount.
                         if (go.name == PlaygroundController.Instance.taskGoodsList[i].name)
                         {
-                            Vector3 temp = new Vector3(1, 1, 0);
                             if (TrolleyController.Instance.isHasRoom())
                             {
                                 bool alreadyInTruckHas = false;
@@ -253,7 +252,7 @@ public class GoodController : InputBase
                             // not it was counted.
                             PlaygroundController.Instance.taskGoodsList[i].transform.DOScale(new Vector3(3, 3, 0), 0.5f).OnComplete(delegate ()
                             {
-                                PlaygroundController.Instance.taskGoodsList[i].transform.DOScale(temp, 0.5f);
+                                PlaygroundController.Instance.taskGoodsList[i].transform.DOScale(new Vector3(1, 1, 0), 0.5f);
                             });
                             break;
                         }
@@ -274,7 +273,6 @@ public class GoodController : InputBase
                 if (gameObject.name == PlaygroundController.Instance.taskGoodsList[i].name)
                 {
                     
-                    Vector3 temp = new Vector3(1, 1, 0);
                     if (TrolleyController.Instance.isHasRoom())
                     {
                         bool alreadyInTruckHas = false;
@@ -304,7 +302,7 @@ public class GoodController : InputBase
                         }
                     }
                     PlaygroundController.Instance.taskGoodsList[i].transform.DOScale(new Vector3(3, 3, 0), 0.5f).OnComplete(delegate() {
-                        PlaygroundController.Instance.taskGoodsList[i].transform.DOScale(temp, 0.5f);
+                        PlaygroundController.Instance.taskGoodsList[i].transform.DOScale(new Vector3(1, 1, 0), 0.5f);
                     });
 
 

@@ -79,8 +79,6 @@ public class LikeButton : MonoBehaviour {
 	}
 
 	private int GetPlatform() {
-		int platform = 0;
-			platform = 0;
-		return platform;
+		return 0;
 	}
 }

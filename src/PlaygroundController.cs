@@ -1294,8 +1294,7 @@ public class PlaygroundController : MonoBehaviour
 
 	float dist()
 	{
-		var dist = gameBounds.transform.position;
-		return dist.x - peppaTranasform.position.x;
+		return gameBounds.transform.position.x - peppaTranasform.position.x;
 	}
 
 	void CheckOutScene()

@@ -129,8 +129,7 @@ public class TrolleyController : InputBase
     {
         if (!isHasRoom())
         {
-            var mTemp = PlaygroundController.Instance.TrolleyControl;
-            switch (mTemp)
+            switch (PlaygroundController.Instance.TrolleyControl)
             {
                 case PlaygroundController.fullTrolleyAction.PopOutFirst:
                 {
@@ -308,8 +307,7 @@ public class TrolleyController : InputBase
             if (goodsInTrolley[i] == null)
                 goodsInTrolley.RemoveAt(i);
 
-        var temp = isUiOpened;
-        switch (temp)
+        switch (isUiOpened)
         {
             case false:
                 PlaygroundController.Instance.isTouchEnabled = false;

@@ -372,9 +372,7 @@ namespace FenveFen
 			// An interval of 0 or 1 turns home ads off for this type, and also keeps the modulo
 			// below from dividing by zero. A negative counter gives a negative or zero remainder
 			// in C#, so only an exact multiple of the interval matches.
-			var result = interval > 1 && counter.counter % interval == 0;
-
-			return result;
+			return interval > 1 && counter.counter % interval == 0;
 		}
 
 		void IncrementCounter( AdType ad_type )

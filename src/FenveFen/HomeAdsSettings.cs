@@ -129,8 +129,7 @@ namespace FenveFen
 
         private static string GetLocalParam(string key)
         {
-            string value = PlayerPrefs.GetString(key, string.Empty);
-            return value;
+            return PlayerPrefs.GetString(key, string.Empty);
         }
 
         /// <summary>
