@@ -291,7 +291,7 @@ public class GoodController : InputBase
 							});
                             foreach (GoodController item in PlaygroundController.Instance.taskGoodsList)
                             {
-                                if (item.name == base.name)
+                                if (item.name == name)
                                 {
                                     PlaygroundController.Instance.taskGoodsInTrolleyCount += 1;
                                     PlaygroundController.Instance.checkIfTaskComplete();

@@ -176,7 +176,7 @@ public class InputManager : MonoBehaviour
             Touch touch = Input.GetTouch(0);
 
             CheckTouch(touch.phase, touch.position);
-            touchPosition = (Vector2)Camera.main.ScreenToWorldPoint(touch.position);
+            touchPosition = Camera.main.ScreenToWorldPoint(touch.position);
             if (touch.phase == TouchPhase.Began)
             {
                 // On Began the delta is zero, so a new touch does not jump from where the last

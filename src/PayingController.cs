@@ -185,7 +185,7 @@ public class PayingController : MonoBehaviour
         FenveFen.SceneLoader.Instance.OverrideBannerSettings(false, AdPosition.Undefined);
         // OnTransitionPassed is handed in as the callback, so the paying scene is shown only once
         // the transition reports it has passed.
-        SceneLoader.Instance.SimulateTransition(new TweenCallback(OnTransitionPassed), true);
+        SceneLoader.Instance.SimulateTransition(OnTransitionPassed, true);
     }
 
     /// <summary>

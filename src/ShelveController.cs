@@ -51,7 +51,7 @@ public class ShelveController : MonoBehaviour
 
 			goodController.transform.localPosition = Vector3.back;
 			// Each good is named after its sprite, so init must have assigned a sprite by then.
-			goodController.name = goodController.spriteRenderer.sprite.name.ToString();
+			goodController.name = goodController.spriteRenderer.sprite.name;
 			goodController.adjustColliderSize();
 			PlaygroundController.Instance.allGoodsList.Add(goodController);
 		}

@@ -61,7 +61,7 @@ namespace FenveFen
 
 			for( int i = 0; i < params_list.Length; i++ )
 			{
-				ProviderParams param = ( ProviderParams )Enum.Parse( typeof( ProviderParams ), params_list.GetValue( i ).ToString() );
+				ProviderParams param = ( ProviderParams )params_list.GetValue( i );
 
 				var val = FirebaseManager.GetRemoteParam( param.ToString() );
 
