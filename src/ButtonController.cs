@@ -354,7 +354,7 @@ public class ButtonController : InputBase {
 		return true;
 	}
 	
-	void ix()
+	void EnableFlags()
 	{
 		GetComponent<Collider2D>().enabled = false;
 		foreach(ButtonController flag in MenuController.Instance.flags) {

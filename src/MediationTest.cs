@@ -86,22 +86,22 @@ public class MediationTest : MonoBehaviour {
 		}
 	}
 
-	private void Ad_provider_OnBannerEvent(AdNetwork arg1, bool arg2)
+	private void Ad_provider_OnBannerEvent(AdNetwork net, bool is_available)
 	{
-		if (arg2)
+		if (is_available)
 		{
 			if (ad_provider != null) ad_provider.ShowBannerAd(banner_visible);
 		}
 	}
 
-	private void OnInterstitialEvent(AdNetwork arg1, bool arg2)
+	private void OnInterstitialEvent(AdNetwork net, bool is_available)
 	{
-		EnableInterButton(arg2);
+		EnableInterButton(is_available);
 	}
 
-	private void OnRewardedEvent(AdNetwork arg1, bool arg2)
+	private void OnRewardedEvent(AdNetwork net, bool is_available)
 	{
-		EnableRewardedButton(arg2);
+		EnableRewardedButton(is_available);
 	}
 
 	void SetOptions()

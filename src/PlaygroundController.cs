@@ -364,8 +364,8 @@ public class PlaygroundController : MonoBehaviour
 		{
 			if(dadTaskList[0] != null)
 			{
-				var dad2ObjDist = dadTaskList[0].transform.position;
-				if(Mathf.Abs(dad2ObjDist.x - dadTranasform.position.x) < 3.0f )
+				var goodPosition = dadTaskList[0].transform.position;
+				if(Mathf.Abs(goodPosition.x - dadTranasform.position.x) < 3.0f )
 				{
 					dadTaskList.RemoveAt(0);
 				}
@@ -383,11 +383,11 @@ public class PlaygroundController : MonoBehaviour
 		{
 			if(georgeTaskList[0] != null)
 			{
-				var george2ObjDist = georgeTaskList[0].transform.position;
+				var goodPosition = georgeTaskList[0].transform.position;
 				// Within 0.5 units George jumps, takes the good as his own pick, and tweens up to
 				// its height and back down. The entry is then removed, so this fires once per
 				// good.
-				if(Mathf.Abs(george2ObjDist.x - georgeTranasform.position.x) < 0.5f  )
+				if(Mathf.Abs(goodPosition.x - georgeTranasform.position.x) < 0.5f  )
 				{
 					georgeController.jump();
 					georgeTaskList[0].GetComponent<GoodController>().touchAction("George");
@@ -957,11 +957,11 @@ public class PlaygroundController : MonoBehaviour
 
 
 
-		foreach(var shelve in allGoodsList)
+		foreach(var good in allGoodsList)
 		{
-			if(shelve != null)
+			if(good != null)
 			{
-				shelve.GetComponent<Collider2D>().enabled = false;
+				good.GetComponent<Collider2D>().enabled = false;
 			}
 		}
 
@@ -1143,11 +1143,11 @@ public class PlaygroundController : MonoBehaviour
 		TrolleyController.Instance.GetComponent<Collider2D>().enabled = false;
 		playersAnimators[3].enabled = false;
 
-		foreach(var shelve in allGoodsList)
+		foreach(var good in allGoodsList)
 		{
-			if(shelve != null)
+			if(good != null)
 			{
-				shelve.GetComponent<Collider2D>().enabled = false;
+				good.GetComponent<Collider2D>().enabled = false;
 			}
 		}
 

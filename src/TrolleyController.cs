@@ -135,21 +135,21 @@ public class TrolleyController : InputBase
                 {
                     // The parent is read before the next line moves the good under the trolley;
                     // the placeholder stays in filledPlaceHolders for the incoming good.
-                    var mTempToReturn = goodsInTrolley[0].transform.parent.gameObject;
+                    var firstHolder = goodsInTrolley[0].transform.parent.gameObject;
                     goodsInTrolley[0].transform.parent = transform;
-                    var temp = goodsInTrolley[0];
-                    goodsAndOwner.Remove(temp);
+                    var firstGood = goodsInTrolley[0];
+                    goodsAndOwner.Remove(firstGood);
 
 
-                    temp.transform.DOMoveX(-5, .5f).SetLink(gameObject);
-                    temp.transform.DOMoveY(10, .5f).SetLink(gameObject).OnComplete(() =>
+                    firstGood.transform.DOMoveX(-5, .5f).SetLink(gameObject);
+                    firstGood.transform.DOMoveY(10, .5f).SetLink(gameObject).OnComplete(() =>
                     {
-                        Destroy(temp.gameObject);
+                        Destroy(firstGood.gameObject);
                     });
                     // Dropping the oldest good from the list is what lets the following
                     // addToTrolley pass its room check.
                     goodsInTrolley.RemoveAt(0);
-                    return mTempToReturn;
+                    return firstHolder;
                 }
                 case PlaygroundController.fullTrolleyAction.PutBack:
                     return extraPlaceholder.gameObject;
@@ -167,9 +167,9 @@ public class TrolleyController : InputBase
         // placeholder is required here.
         var randomIndex = Random.Range(0, freePlaceHolders.Count);
         filledPlaceHolders.Add(freePlaceHolders[randomIndex]);
-        var tempToReturn = freePlaceHolders[randomIndex];
+        var holder = freePlaceHolders[randomIndex];
         freePlaceHolders.RemoveAt(randomIndex);
-        return tempToReturn;
+        return holder;
     }
 
     /// <summary>

@@ -474,7 +474,7 @@ namespace FenveFen
 				// Duplicate networks in the order list are skipped, and only the first one keeps
 				// its priority slot. Networks that GetProvider does not map to a provider return
 				// null and are dropped.
-				if( _providers.FindIndex( X => X.GetNetworkType() == net ) < 0 )
+				if( _providers.FindIndex( x => x.GetNetworkType() == net ) < 0 )
 				{
 					var prov = GetProvider( net );
 
